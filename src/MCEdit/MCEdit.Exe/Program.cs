@@ -84,8 +84,7 @@ namespace MCEdit
             };
 
 
-            Form form = WorkbenchSingleton.Workbench as Form;
-            Application.Run(form);
+            Application.Run(WorkbenchSingleton.Workbench);
 
             PropertyService.Save();
             SocketClient.Instance.StopListenThread();
