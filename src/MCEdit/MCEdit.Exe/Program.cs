@@ -50,8 +50,7 @@ namespace MCEdit
             string cultureName = PropertyService.Get("cultureName", "zh-CN");
             if (!string.IsNullOrEmpty(cultureName))
             {
-                CultureInfo culture = new CultureInfo(cultureName);
-                Thread.CurrentThread.CurrentUICulture = culture;
+                Thread.CurrentThread.CurrentUICulture = new CultureInfo(cultureName);
             }
 
             AddInTree.Doozers.TryAdd("Pad", new PadDoozer());
